@@ -619,7 +619,7 @@ namespace eSocial
             }
           }
 
-          lxbasesIrrfNodeList = lxXmlRetorno.GetElementsByTagName("irrf");
+          lxbasesIrrfNodeList = lxinfoIR.GetElementsByTagName("irrf");
           if (lxbasesIrrfNodeList.Count > 0)
           {
             foreach (object Node2 in lxbasesIrrfNodeList)
@@ -1153,7 +1153,7 @@ namespace eSocial
                       lxBase += lxNode2["dpsFGTS"].InnerText.Trim() + "|{0}";
                     }
                   }
-                  XmlNodeList lxbasePerAntEList = lxXmlRetorno3.GetElementsByTagName("infoBasePerAntE");
+                  XmlNodeList lxbasePerAntEList = lxXmlRetorno4.GetElementsByTagName("infoBasePerAntE");
                   if (lxbasePerAntEList.Count > 0)
                   {
                     foreach (XmlNode Node2 in lxbasePerAntEList)

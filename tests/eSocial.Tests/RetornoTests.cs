@@ -112,6 +112,17 @@ namespace eSocial.Tests
         }
 
         [Fact]
+        public void Processamento5002_2_5_CadaInfoIrrfLeSoOsSeusIrrf()
+        {
+            Assert.True(new Retorno().Processamento5002_2_5("<tot tipo='S5002'><evtIrrfBenef><ideTrabalhador><cpfTrab>111</cpfTrab></ideTrabalhador>" +
+                "<infoIrrf><codCateg>101</codCateg><irrf><tpCR>056107</tpCR><vrIrrfDesc>150.00</vrIrrfDesc></irrf></infoIrrf>" +
+                "<infoIrrf><codCateg>701</codCateg><irrf><tpCR>058806</tpCR><vrIrrfDesc>20.00</vrIrrfDesc></irrf></infoIrrf></evtIrrfBenef></tot>",
+                out string lxcpfTrab, out string lxinfoIrrf, out string lxirrf, out string lxDepend));
+
+            Assert.Equal(Tabela("cpfTrab|codCateg|tpCR|vrIrrfDesc", "111|101|056107|150.00|", "111|701|058806|20.00|"), lxirrf);
+        }
+
+        [Fact]
         public void Processamento5002_VS1_0_MontaUmaLinhaPorInfoIR()
         {
             Assert.True(new Retorno().Processamento5002_VS1_0("<tot tipo='S5002'><evtIrrfBenef><ideTrabalhador><cpfBenef>111</cpfBenef>" +
@@ -162,6 +173,19 @@ namespace eSocial.Tests
                                 "111|2026-12-07|123|L1|M1|101|11|3000.00|240.00|",
                                 "111|2026-12-07|456|L2|M2|101|12|50.00|4.00|"), lxBase);
             Assert.Equal(Tabela("cpf|dtVenc|ideEstab|codLotacao|matricula|codCateg|perRef|tpValorE|remFGTSE|dpsFGTS", "111|2026-12-07|123|L1|M1|101|2026-10|91|100.00|8.00|"), lxBaseAnt);
+        }
+
+        [Fact]
+        public void Processamento5003_VS1_0_CadaInfoTrabFGTSLeSoOsSeusPeriodosAnteriores()
+        {
+            Assert.True(new Retorno().Processamento5003_VS1_0("<tot tipo='S5003'><evtBasesFGTS><ideTrabalhador><cpfTrab>111</cpfTrab></ideTrabalhador><infoFGTS>" +
+                "<ideEstab><nrInsc>123</nrInsc><ideLotacao><codLotacao>L1</codLotacao>" +
+                "<infoTrabFGTS><matricula>M1</matricula><codCateg>101</codCateg><infoBaseFGTS><infoBasePerAntE><perRef>2026-10</perRef>" +
+                "<basePerAntE><tpValorE>91</tpValorE><remFGTSE>100.00</remFGTSE><dpsFGTSE>8.00</dpsFGTSE></basePerAntE></infoBasePerAntE></infoBaseFGTS></infoTrabFGTS>" +
+                "<infoTrabFGTS><matricula>M2</matricula><codCateg>101</codCateg></infoTrabFGTS></ideLotacao></ideEstab></infoFGTS></evtBasesFGTS></tot>",
+                out string lxcpfTrab, out string lxBase, out string lxBaseAnt));
+
+            Assert.Equal(Tabela("cpf|dtVenc|ideEstab|codLotacao|matricula|codCateg|perRef|tpValorE|remFGTSE|dpsFGTS", "111||123|L1|M1|101|2026-10|91|100.00|8.00|"), lxBaseAnt);
         }
 
         [Fact]
