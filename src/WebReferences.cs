@@ -12,7 +12,7 @@ namespace eSocial.wsEnviaLoteProducao
 	[WebServiceBinding(Name = "ServicoEnviarLoteEventos", Namespace = ServicoEnviarLoteEventos.lcNamespace)]
 	public class ServicoEnviarLoteEventos : SoapHttpClientProtocol
 	{
-		public const string lcNamespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/v1_1_0";
+		const string lcNamespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/v1_1_0";
 
 		public ServicoEnviarLoteEventos()
 		{
@@ -50,7 +50,7 @@ namespace eSocial.wsConsultaProducao
 	[WebServiceBinding(Name = "ServicoConsultarLoteEventos", Namespace = ServicoConsultarLoteEventos.lcNamespace)]
 	public class ServicoConsultarLoteEventos : SoapHttpClientProtocol
 	{
-		public const string lcNamespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/consulta/retornoProcessamento/v1_1_0";
+		const string lcNamespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/consulta/retornoProcessamento/v1_1_0";
 
 		public ServicoConsultarLoteEventos()
 		{
