@@ -8,6 +8,17 @@ namespace eSocial.Tests
     {
         static string Tabela(params string[] lxLinhas) => string.Concat(lxLinhas.Select(lcLinha => lcLinha + Environment.NewLine));
 
+        /// <summary>Each reading shows one MessageBox and returns false.</summary>
+        static void ConfereMensagemEFalso(Func<bool>[] lxLeituras)
+        {
+            foreach (Func<bool> lxLeitura in lxLeituras)
+            {
+                bool llLido = true;
+                Assert.Equal(1, Mensagem.Fecha(() => llLido = lxLeitura()));
+                Assert.False(llLido);
+            }
+        }
+
         const string lcOcorrencia = "<ocorrencias><ocorrencia><codigo>142</codigo><descricao>Lote inválido</descricao><tipo>1</tipo><localizacao>/eSocial/envioLoteEventos</localizacao></ocorrencia></ocorrencias>";
 
         [Fact]
@@ -203,13 +214,7 @@ namespace eSocial.Tests
                 () => lxRetorno.Processamento5003_2_5("", out lx, out lx, out lx, out lx, out lx),
                 () => lxRetorno.Processamento5003_VS1_0("", out lx, out lx, out lx),
             };
-
-            foreach (Func<bool> lxLeitura in lxLeituras)
-            {
-                bool llLido = true;
-                Assert.Equal(1, Mensagem.Fecha(() => llLido = lxLeitura()));
-                Assert.False(llLido);
-            }
+            ConfereMensagemEFalso(lxLeituras);
         }
 
         [Fact]
@@ -226,13 +231,7 @@ namespace eSocial.Tests
                 () => lxRetorno.Processamento5003_2_5(lcOutro, out lx, out lx, out lx, out lx, out lx),
                 () => lxRetorno.Processamento5003_VS1_0(lcOutro, out lx, out lx, out lx),
             };
-
-            foreach (Func<bool> lxLeitura in lxLeituras)
-            {
-                bool llLido = true;
-                Assert.Equal(1, Mensagem.Fecha(() => llLido = lxLeitura()));
-                Assert.False(llLido);
-            }
+            ConfereMensagemEFalso(lxLeituras);
         }
     }
 }
