@@ -4,6 +4,7 @@ namespace eSocial.wsEnviarLoteProducao
 {
 	using System.ServiceModel;
 	using System.ServiceModel.Channels;
+	using System.Threading;
 	using System.Xml.Linq;
 
 	[ServiceContract(Namespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/v1_1_0")]
@@ -21,7 +22,18 @@ namespace eSocial.wsEnviarLoteProducao
 
 		public XElement EnviarLoteEventos(XElement loteEventos)
 		{
-			return Channel.EnviarLoteEventos(loteEventos);
+			// Mono's WCF hands part of the TLS exchange to the thread's synchronization context; a
+			// Windows Forms thread waiting here would never run it, so the call goes without one.
+			SynchronizationContext lxContexto = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(null);
+			try
+			{
+				return Channel.EnviarLoteEventos(loteEventos);
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(lxContexto);
+			}
 		}
 	}
 }
@@ -43,6 +55,7 @@ namespace eSocial.wsConsultarLoteProducao
 {
 	using System.ServiceModel;
 	using System.ServiceModel.Channels;
+	using System.Threading;
 	using System.Xml.Linq;
 
 	[ServiceContract(Namespace = "http://www.esocial.gov.br/servicos/empregador/lote/eventos/envio/consulta/retornoProcessamento/v1_1_0")]
@@ -60,7 +73,18 @@ namespace eSocial.wsConsultarLoteProducao
 
 		public XElement ConsultarLoteEventos(XElement consulta)
 		{
-			return Channel.ConsultarLoteEventos(consulta);
+			// Mono's WCF hands part of the TLS exchange to the thread's synchronization context; a
+			// Windows Forms thread waiting here would never run it, so the call goes without one.
+			SynchronizationContext lxContexto = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(null);
+			try
+			{
+				return Channel.ConsultarLoteEventos(consulta);
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(lxContexto);
+			}
 		}
 	}
 }

@@ -3,6 +3,8 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace eSocial.Tests
@@ -62,6 +64,34 @@ namespace eSocial.Tests
 
             Assert.Contains(lcLote, lcEnvelope);
             ConfereRecibo(Consulta(lcProtocolo, lnMetodo));
+        }
+
+        [Fact]
+        public void Metodo2_NaThreadDeUmaJanela_EnviaEConsulta()
+        {
+            Exception lxFalha = null;
+            var lxJanela = new Thread(() =>
+            {
+                try
+                {
+                    // As on a Windows Forms program's UI thread, calling every half second as a Timer would.
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    for (int lnVez = 0; lnVez < 6; lnVez++)
+                    {
+                        ConfereRecibo(Consulta(Protocolo(new Envio().Lote(lcLote, out string lcEnvelope, out string lcErro, 2), lcErro), 2));
+                        Thread.Sleep(500);
+                    }
+                }
+                catch (Exception lxErro)
+                {
+                    lxFalha = lxErro;
+                }
+            });
+            lxJanela.SetApartmentState(ApartmentState.STA);
+            lxJanela.Start();
+            lxJanela.Join();
+
+            Assert.Null(lxFalha);
         }
 
         [Fact]
