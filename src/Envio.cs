@@ -54,7 +54,7 @@ namespace eSocial
 			{
 				//Cria um documento XML e carrega o conteúdo da string
 				var xmlDocument = new System.Xml.XmlDocument();
-				xmlDocument.LoadXml(lcEnvelopeCompleto);
+				xmlDocument.LoadXml(lcXML);
 
 				//Obtém o elemento raiz do documento XML
 				System.Xml.XmlElement xmlEnvio = xmlDocument.DocumentElement;
@@ -125,7 +125,7 @@ namespace eSocial
 
 			lcEnvelopeCompleto = lcCabecalhoSoap + lcXML + lcRodapeSoap;
 
-			var xEnvio = System.Xml.Linq.XElement.Parse(lcEnvelopeCompleto);
+			var xEnvio = System.Xml.Linq.XElement.Parse(lcXML);
 
 			System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.SystemDefault;
 
@@ -303,7 +303,7 @@ namespace eSocial
 			{
 				// Cria um documento XML e carrega o conteúdo da string
 				System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
-				xmlDocument.LoadXml(lcEnvelopeCompleto);
+				xmlDocument.LoadXml(lcCabecalhoEvento + lcXML + lcRodapeEvento);
 
 				// Obtém o elemento raiz do documento XML
 				System.Xml.XmlElement xmlEnvio = xmlDocument.DocumentElement;

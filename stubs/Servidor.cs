@@ -66,7 +66,9 @@ class Ambiente(int lnTpAmb)
     public XElement Enviar(XElement lxCorpo)
     {
         XNamespace ns = lxEnvio;
-        XElement lxLote = Soap.Primeiro(lxCorpo, "envioLoteEventos");
+        // The lote is the eSocial document right inside loteEventos, as the service's schema has it.
+        XElement lxLote = Soap.Primeiro(lxCorpo, "loteEventos")?.Elements().FirstOrDefault(e => e.Name.LocalName == "eSocial")?
+            .Elements().FirstOrDefault(e => e.Name.LocalName == "envioLoteEventos");
         var lxEventos = lxLote?.Descendants().Where(e => e.Name.LocalName == "evento").ToList() ?? new List<XElement>();
         var lxRetorno = new XElement(ns + "retornoEnvioLoteEventos", Em(ns, Soap.Primeiro(lxLote, "ideEmpregador")), Em(ns, Soap.Primeiro(lxLote, "ideTransmissor")));
 
