@@ -124,10 +124,11 @@ namespace eSocial
 
 						do
 						{
+							wsConsultarLoteProducao.ServicoConsultarLoteEventosClient client = null;
 							System.Net.ServicePointManager.SecurityProtocol = protocolos.Pop();
 							try
 							{
-								var client = new wsConsultarLoteProducao.ServicoConsultarLoteEventosClient(bindingProd, endpointAddressProd);
+								client = new wsConsultarLoteProducao.ServicoConsultarLoteEventosClient(bindingProd, endpointAddressProd);
 								client.ClientCredentials.ClientCertificate.Certificate = Configuracao.Certificado;
 								lcRetorno = client.ConsultarLoteEventos(xConsulta).ToString();
 								client.Close();
@@ -136,6 +137,7 @@ namespace eSocial
 							}
 							catch (Exception ex)
 							{
+								client?.Abort();
 								lcErro = ex.Message;
 								llRetornou = true;
 							}
@@ -161,10 +163,11 @@ namespace eSocial
 
 						do
 						{
+							wsConsultarLoteHomologacao.ServicoConsultarLoteEventosClient client = null;
 							System.Net.ServicePointManager.SecurityProtocol = protocolos.Pop();
 							try
 							{
-								var client = new wsConsultarLoteHomologacao.ServicoConsultarLoteEventosClient(bindingHom, endpointAddressHom);
+								client = new wsConsultarLoteHomologacao.ServicoConsultarLoteEventosClient(bindingHom, endpointAddressHom);
 								client.ClientCredentials.ClientCertificate.Certificate = Configuracao.Certificado;
 								lcRetorno = client.ConsultarLoteEventos(xConsulta).ToString();
 								client.Close();
@@ -173,6 +176,7 @@ namespace eSocial
 							}
 							catch (Exception ex)
 							{
+								client?.Abort();
 								lcErro = ex.Message;
 								llRetornou = true;
 							}

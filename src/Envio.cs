@@ -153,10 +153,11 @@ namespace eSocial
 						{
 
 
+							wsEnviarLoteProducao.ServicoEnviarLoteEventosClient client = null;
 							System.Net.ServicePointManager.SecurityProtocol = protocolos.Pop();
 							try
 							{
-								var client = new wsEnviarLoteProducao.ServicoEnviarLoteEventosClient(bindingProd, endpointAddressProd);
+								client = new wsEnviarLoteProducao.ServicoEnviarLoteEventosClient(bindingProd, endpointAddressProd);
 								client.ClientCredentials.ClientCertificate.Certificate = Configuracao.Certificado;
 								lcRetorno = client.EnviarLoteEventos(xEnvio).ToString();
 								client.Close();
@@ -165,6 +166,7 @@ namespace eSocial
 							}
 							catch (Exception ex)
 							{
+								client?.Abort();
 								lcCodErro = ex.Message;
 								llRetornou = true;
 							}
@@ -191,10 +193,11 @@ namespace eSocial
 
 						do
 						{
+							wsEnviarLoteHomologacao.ServicoEnviarLoteEventosClient client = null;
 							System.Net.ServicePointManager.SecurityProtocol = protocolos.Pop();
 							try
 							{
-								var client = new wsEnviarLoteHomologacao.ServicoEnviarLoteEventosClient(bindingHom, endpointAddressHom);
+								client = new wsEnviarLoteHomologacao.ServicoEnviarLoteEventosClient(bindingHom, endpointAddressHom);
 								client.ClientCredentials.ClientCertificate.Certificate = Configuracao.Certificado;
 								lcRetorno = client.EnviarLoteEventos(xEnvio).ToString();
 								client.Close();
@@ -203,6 +206,7 @@ namespace eSocial
 							}
 							catch (Exception ex)
 							{
+								client?.Abort();
 								lcCodErro = ex.Message;
 								llRetornou = true;
 							}
