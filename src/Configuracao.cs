@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml;
-using System.Xml.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.IO;
@@ -222,20 +221,15 @@ namespace eSocial
             // of the file has no schema entry at all; the built-in list is never merged in.
             if (System.IO.File.Exists(ArquivoXml))
             {
-                // XElement.Load throws XmlException on a file that is not well-formed. This
-                // happens before either list is touched, so the previous lists survive a bad file.
-                XElement configuracaoXML = XElement.Load(ArquivoXml);
-
-
                 XmlDocument xDoc = new XmlDocument();
+                // Load throws XmlException on a file that is not well-formed. This happens
+                // before either list is touched, so the previous lists survive a bad file.
                 xDoc.Load(ArquivoXml);
                 // GetElementsByTagName matches by name at any depth. A file whose root is not
                 // Config but that contains no Config element leaves both lists unchanged.
                 XmlNodeList xNodeList = xDoc.GetElementsByTagName("Config");
                 foreach (XmlElement xmlElement in xNodeList)
                 {
-                    XmlElement root = (XmlElement)xmlElement;
-
                     // The lookup runs on the whole document, not on the current Config element.
                     // Every Schemas element in the file is collected wherever it sits. If the file
                     // holds several Config elements, the outer loop runs once per Config: it
