@@ -784,9 +784,6 @@ namespace eSocial
       XmlDocument lxXmlRetorno = new XmlDocument();
       lxXmlRetorno.LoadXml(lxXMLRetornoWS);
 
-      XmlDocument lxXmlRetorno2 = new XmlDocument();
-      XmlDocument lxXmlRetorno3 = new XmlDocument();
-
       //Verifica se o XML é S-5003
       XmlNodeList lxtot = lxXmlRetorno.GetElementsByTagName("tot");
       if (lxtot.Count > 0)
@@ -1015,8 +1012,8 @@ namespace eSocial
       XmlDocument lxXmlRetorno = new XmlDocument();
       lxXmlRetorno.LoadXml(lxXMLRetornoWS);
 
-      XmlDocument lxXmlRetorno2 = new XmlDocument();
-      XmlDocument lxXmlRetorno3 = new XmlDocument();
+      XmlDocument lxXmlideEstab = new XmlDocument();
+      XmlDocument lxXmlideLotacao = new XmlDocument();
 
       //Verifica se o XML é S-5003
       XmlNodeList lxtot = lxXmlRetorno.GetElementsByTagName("tot");
@@ -1072,11 +1069,11 @@ namespace eSocial
         {
           // A new document for each ideEstab keeps the ideLotacao search below inside that
           // ideEstab.
-          lxXmlRetorno2 = new XmlDocument();
-          lxXmlRetorno2.LoadXml("<ideEstab>" + Node.InnerXml + "</ideEstab>");
+          lxXmlideEstab = new XmlDocument();
+          lxXmlideEstab.LoadXml("<ideEstab>" + Node.InnerXml + "</ideEstab>");
           // The wrapper root is itself named ideEstab, so this list starts with the root, and
           // nrInsc is found as a direct child of the root.
-          XmlNodeList lxideEstabList = lxXmlRetorno2.GetElementsByTagName("ideEstab");
+          XmlNodeList lxideEstabList = lxXmlideEstab.GetElementsByTagName("ideEstab");
 
           if (lxideEstabList.Count > 0)
           {
@@ -1092,7 +1089,7 @@ namespace eSocial
           }
 
           //Busca Campo ideLotacao
-          XmlNodeList lxideLotacaoList = lxXmlRetorno2.GetElementsByTagName("ideLotacao");
+          XmlNodeList lxideLotacaoList = lxXmlideEstab.GetElementsByTagName("ideLotacao");
           if (lxideLotacaoList.Count > 0)
           {
             foreach (XmlNode Node3 in lxideLotacaoList)
@@ -1106,9 +1103,9 @@ namespace eSocial
               }
               // A new document for each ideLotacao keeps the infoTrabFGTS search inside that
               // ideLotacao.
-              lxXmlRetorno3 = new XmlDocument();
-              lxXmlRetorno3.LoadXml("<ideLotacao>" + Node3.InnerXml + "</ideLotacao>");
-              XmlNodeList lxinfoTrabFGTSList = lxXmlRetorno3.GetElementsByTagName("infoTrabFGTS");
+              lxXmlideLotacao = new XmlDocument();
+              lxXmlideLotacao.LoadXml("<ideLotacao>" + Node3.InnerXml + "</ideLotacao>");
+              XmlNodeList lxinfoTrabFGTSList = lxXmlideLotacao.GetElementsByTagName("infoTrabFGTS");
 
               if (lxinfoTrabFGTSList.Count > 0)
               {
@@ -1124,10 +1121,10 @@ namespace eSocial
                     lxcodCateg = lxNode4["codCateg"].InnerText.Trim();
                   }
 
-                  XmlDocument lxXmlRetorno4 = new XmlDocument();
-                  lxXmlRetorno4.LoadXml("<infoTrabFGTS>" + Node4.InnerXml + "</infoTrabFGTS>");
+                  XmlDocument lxXmlinfoTrabFGTS = new XmlDocument();
+                  lxXmlinfoTrabFGTS.LoadXml("<infoTrabFGTS>" + Node4.InnerXml + "</infoTrabFGTS>");
 
-                  XmlNodeList lxbasePerApurList = lxXmlRetorno4.GetElementsByTagName("basePerApur");
+                  XmlNodeList lxbasePerApurList = lxXmlinfoTrabFGTS.GetElementsByTagName("basePerApur");
                   if (lxbasePerApurList.Count > 0)
                   {
                     foreach (XmlNode Node2 in lxbasePerApurList)
@@ -1153,10 +1150,10 @@ namespace eSocial
                       lxBase += lxNode2["dpsFGTS"].InnerText.Trim() + "|{0}";
                     }
                   }
-                  XmlNodeList lxbasePerAntEList = lxXmlRetorno4.GetElementsByTagName("infoBasePerAntE");
-                  if (lxbasePerAntEList.Count > 0)
+                  XmlNodeList lxinfoBasePerAntEList = lxXmlinfoTrabFGTS.GetElementsByTagName("infoBasePerAntE");
+                  if (lxinfoBasePerAntEList.Count > 0)
                   {
-                    foreach (XmlNode Node2 in lxbasePerAntEList)
+                    foreach (XmlNode Node2 in lxinfoBasePerAntEList)
                     {
                       XmlElement lxNode2 = (XmlElement)Node2;
                       if (lxNode2.GetElementsByTagName("perRef").Count > 0)
@@ -1164,14 +1161,14 @@ namespace eSocial
                         lxperRef = lxNode2["perRef"].InnerText.Trim();
                       }
 
-                      XmlDocument lxXmlRetorno5 = new XmlDocument();
-                      lxXmlRetorno5.LoadXml("<infoBasePerAntE>" + Node2.InnerXml + "</infoBasePerAntE>");
-                      XmlNodeList lxbasePerAntEList2 = lxXmlRetorno5.GetElementsByTagName("basePerAntE");
+                      XmlDocument lxXmlinfoBasePerAntE = new XmlDocument();
+                      lxXmlinfoBasePerAntE.LoadXml("<infoBasePerAntE>" + Node2.InnerXml + "</infoBasePerAntE>");
+                      XmlNodeList lxbasePerAntEList = lxXmlinfoBasePerAntE.GetElementsByTagName("basePerAntE");
 
 
-                      if (lxbasePerAntEList2.Count > 0)
+                      if (lxbasePerAntEList.Count > 0)
                       {
-                        foreach (XmlNode Node5 in lxbasePerAntEList2)
+                        foreach (XmlNode Node5 in lxbasePerAntEList)
                         {
                           // Each row has ten values: the six shared ones, then perRef, tpValorE,
                           // remFGTSE and dpsFGTSE, matching the ten header names.
